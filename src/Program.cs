@@ -168,6 +168,7 @@ namespace KawixCoreWindow
             process = new Process();
             process.StartInfo = startInfo;
             process.EnableRaisingEvents = true;
+            form = new MainForm();
             process.Start();
             // When the child ends, the launcher ends too.
             process.Exited += delegate (object sender, EventArgs g)
@@ -177,7 +178,6 @@ namespace KawixCoreWindow
             AppDomain.CurrentDomain.ProcessExit += new EventHandler(OnProcessExit);
             process.BeginOutputReadLine();
             process.OutputDataReceived += new DataReceivedEventHandler(process_OutputDataReceived);
-            form = new MainForm();
             System.Windows.Forms.Application.EnableVisualStyles();
             // Runs a message loop with no form, so the launcher stays alive while the window is
             // hidden.
