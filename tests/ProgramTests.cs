@@ -135,6 +135,7 @@ public class LauncherTests
         if (!ended) launcher.Kill();
         Assert.True(ended);
         Assert.True(err.Wait(5000));
+        Directory.Delete(dir, true);
         return err.Result;
     }
 
