@@ -40,14 +40,17 @@ namespace KawixCoreWindow
                             {
                                 Thread thread = new Thread(new ThreadStart(RunForm));
                                 thread.Start();
-                                // Gives the form thread time to start before later commands Invoke
-                                // on the form.
-                                Thread.Sleep(100);
+                                // Waits until the form thread has created the window's handle, so
+                                // later commands can Invoke on the form.
+                                while (form.IsHandleCreated == false)
+                                {
+                                    Thread.Sleep(10);
+                                }
                             }
                             else if (parts[0] == "form.close")
                             {
                                 ignoreonClose = true;
-                                form.Close();
+                                form.Invoke(new MethodInvoker(delegate () { form.Close(); }));
                             }
                             else if (parts[0] == "canclose")
                             {
@@ -83,7 +86,7 @@ namespace KawixCoreWindow
                             else if (parts[0] == "log")
                             {
                                 string t = parts[1];
-                                form.Invoke(new MethodInvoker(delegate () { form.textBox1.AppendText(t + "\n"); }));
+                                form.Invoke(new MethodInvoker(delegate () { form.textBox1.AppendText(t + "\r\n"); }));
                             }
                         }
                     }
@@ -169,15 +172,15 @@ namespace KawixCoreWindow
             process.StartInfo = startInfo;
             process.EnableRaisingEvents = true;
             form = new MainForm();
-            process.Start();
             // When the child ends, the launcher ends too.
             process.Exited += delegate (object sender, EventArgs g)
             {
                 Process.GetCurrentProcess().Kill();
             };
+            process.Start();
             AppDomain.CurrentDomain.ProcessExit += new EventHandler(OnProcessExit);
-            process.BeginOutputReadLine();
             process.OutputDataReceived += new DataReceivedEventHandler(process_OutputDataReceived);
+            process.BeginOutputReadLine();
             System.Windows.Forms.Application.EnableVisualStyles();
             // Runs a message loop with no form, so the launcher stays alive while the window is
             // hidden.

@@ -65,7 +65,7 @@ public class ProgramTests : IDisposable
         ShowForm();
         Program.Read("#@log|first");
         Program.Read("#@log|second");
-        Assert.Equal("first\nsecond\n", form.textBox1.Text);
+        Assert.Equal("first\r\nsecond\r\n", form.textBox1.Text);
     }
 
     [Fact]
