@@ -150,8 +150,7 @@ namespace KawixCoreWindow
             // Drops the last character of the launcher's own name, so "appw.exe" starts the
             // sibling "app.exe" in the same folder.
             run = run.Substring(0, run.Length - 1);
-            System.Diagnostics.ProcessStartInfo startInfo = null;
-            startInfo = new System.Diagnostics.ProcessStartInfo();
+            System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo();
             // Makes an Electron executable run as plain Node.
             startInfo.EnvironmentVariables["ELECTRON_AS_NODE"] = "1";
             startInfo.RedirectStandardOutput = true;
